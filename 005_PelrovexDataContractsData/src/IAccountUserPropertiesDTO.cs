@@ -1,0 +1,7 @@
+namespace Pelrovex.DataContracts.Data;
+/// <summary>
+/// Данные пользователя облака в аккаунте.
+/// </summary>
+public interface IAccountUserPropertiesDTO
+{
+}

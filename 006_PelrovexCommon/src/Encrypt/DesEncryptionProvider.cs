@@ -1,0 +1,9 @@
+namespace Pelrovex.Common.Encrypt
+{
+    /// <summary>
+    /// Провайдер шифрования DES
+    /// </summary>
+    public class DesEncryptionProvider : IEncryptionProvider
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelrovex.Common.Encrypt
+{
+    /// <summary>
+    /// Провайдер шифрования
+    /// </summary>
+    public interface IEncryptionProvider
+    {
+    }
+}

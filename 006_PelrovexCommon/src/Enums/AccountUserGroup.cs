@@ -1,0 +1,11 @@
+namespace Pelrovex.Common.Enums
+{
+    /// <summary>
+    /// Группа (роль) пользователя аккаунта
+    /// </summary>
+    public enum AccountUserGroup
+    {
+        AccountUser,
+        Accountadmin
+    }
+}

@@ -1,0 +1,11 @@
+namespace Pelrovex.Common.Enums
+{
+    /// <summary>
+    /// Тип дистрибутива платформы 1С
+    /// </summary>
+    public enum DistributionType
+    {
+        Stable,
+        Alpha
+    }
+}
