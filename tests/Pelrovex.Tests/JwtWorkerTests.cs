@@ -19,7 +19,7 @@ public class JwtWorkerTests
     [Theory]
     [InlineData(null)]
     [InlineData("not-a-token")]
-    public void UnreadableTokenHasZeroLiveTime(string token)
+    public void UnreadableTokenHasZeroLiveTime(string? token)
     {
         Assert.Equal(TimeSpan.Zero, new JwtWorker().GetJsonWebTokenLiveTime(token));
     }
