@@ -11,6 +11,11 @@ namespace Pelrovex.Models
     public interface ITreeViewItemDb
     {
         /// <summary>
+        /// Идентификатор базы
+        /// </summary>
+        System.Guid Id { get; }
+
+        /// <summary>
         /// Наименование базы
         /// </summary>
         string Caption { get; set; }

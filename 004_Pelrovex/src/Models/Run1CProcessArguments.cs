@@ -1,5 +1,5 @@
 using Pelrovex.Common.Enums;
-using Pelrovex.DatabaseLauncher.Launch1CParamsFactory;
+using static Pelrovex.DatabaseLauncher.Launch1CParamsFactory;
 using System;
 
 namespace Pelrovex.Models;

@@ -5,6 +5,8 @@ using Pelrovex.Helpers;
 using Pelrovex.Options;
 using Pelrovex.Properties;
 using Newtonsoft.Json;
+using System.IO;
+using System.Net.Http;
 using System.Windows.Forms;
 
 namespace Pelrovex.Updater

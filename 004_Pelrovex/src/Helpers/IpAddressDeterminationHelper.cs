@@ -1,0 +1,34 @@
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using Pelrovex.AppContext;
+
+namespace Pelrovex.Helpers
+{
+    public static class IpAddressDeterminationHelper
+    {
+        private static readonly HttpClient Client = new HttpClient();
+
+        /// <summary>
+        /// Адрес IPv4 этой машины в локальной сети
+        /// </summary>
+        public static string DetermineInternalIpAddress() =>
+            Dns.GetHostAddresses(Dns.GetHostName())
+                .FirstOrDefault(address => address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(address))
+                ?.ToString();
+
+        /// <summary>
+        /// Внешний адрес, каким его видит сервис из настройки ExternalIpAddressServiceUrl
+        /// </summary>
+        /// <returns>Адрес, null если сервис не настроен</returns>
+        public static string DetermineExternalIpAddress()
+        {
+            var serviceUrl = CurrentContext.Application.GlobalSettings.ExternalIpAddressServiceUrl;
+            if (string.IsNullOrEmpty(serviceUrl))
+                return null;
+
+            return Client.GetStringAsync(serviceUrl).GetAwaiter().GetResult().Trim();
+        }
+    }
+}

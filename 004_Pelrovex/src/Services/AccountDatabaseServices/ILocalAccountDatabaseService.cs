@@ -1,0 +1,9 @@
+namespace Pelrovex.Services.AccountDatabaseServices
+{
+    /// <summary>
+    /// Сервис локальных баз
+    /// </summary>
+    public interface ILocalAccountDatabaseService : IAccountDatabaseService
+    {
+    }
+}
