@@ -22,7 +22,7 @@ public class LoggingTests
         Log.CloseAndFlush();
 
         // The rolling file sink puts the date before the extension.
-        var file = Path.Combine(AppContext.BaseDirectory, $"{name}{DateTime.Now:yyyyMMdd}.log");
+        var file = Path.Combine(System.AppContext.BaseDirectory, $"{name}{DateTime.Now:yyyyMMdd}.log");
         var text = File.ReadAllText(file);
         File.Delete(file);
         foreach (var line in new[]
@@ -45,7 +45,7 @@ public class LoggingTests
         });
         WriteAll(log);
         Log.CloseAndFlush();
-        File.Delete(Path.Combine(AppContext.BaseDirectory, $"{name}{DateTime.Now:yyyyMMdd}.log"));
+        File.Delete(Path.Combine(System.AppContext.BaseDirectory, $"{name}{DateTime.Now:yyyyMMdd}.log"));
 
         using var http = new HttpClient();
         var hits = JsonNode.Parse(await http.GetStringAsync($"http://127.0.0.1:{port}/{name}/_search"))!["hits"]!["hits"]!;

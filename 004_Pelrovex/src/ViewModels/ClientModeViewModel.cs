@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Pelrovex.Interfaces;
 using Pelrovex.Models;
 using Pelrovex.Options;
-using Pelrovex.Proxy.Relations;
 using Pelrovex.ViewModels.Base;
 using Pelrovex.Views;
 using Microsoft.Extensions.DependencyInjection;

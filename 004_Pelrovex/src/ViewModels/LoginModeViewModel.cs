@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using Pelrovex.Common.Extensions;
 using Pelrovex.Exceptions;
 using Pelrovex.Interfaces;
-using Pelrovex.Models.DTO.Request;
 using Pelrovex.Properties;
 using Microsoft.Extensions.DependencyInjection;
 using Pelrovex.Authorization.Tickets;
@@ -170,14 +169,11 @@ namespace Pelrovex.ViewModels
                 return;
             }
 
-            // A fresh ticket is taken from the container for each attempt, and an empty database
-            // id means the login is for the account, not a database.
+            // A fresh ticket is taken from the container for each attempt.
             var ticket = serviceProvider.GetRequiredService<ITicket>();
 
-            ticket.AccountDatabaseId = Guid.Empty;
-            ticket.Login = Login;
-            ticket.Password = SecurePassword;
-            ticket.PersistAuthData = settings.PersistAuthData;
+            ticket.UserName = Login;
+            ticket.Password = new System.Net.NetworkCredential(string.Empty, SecurePassword).Password;
 
             try
             {
@@ -192,14 +188,13 @@ namespace Pelrovex.ViewModels
 
                 serviceProvider.GetService<IApplication>();
 
-                // Auth data is saved and the window is closed only after the login succeeds; any
-                // exception leaves the window open with the error shown.
-                ticket.StoreAuthData();
+                // The window is closed only after the login succeeds (the auth provider has saved
+                // the ticket); any exception leaves the window open with the error shown.
                 closeable.Close();
             }
             catch (AccessDeniedException)
             {
-                ErrorMsg = GetErrorMessageResource(x => x.Message_YouDidNotHaveRightsOnThisAction);
+                ErrorMsg = Resources.Message_YouDidNotHaveRightsOnThisAction;
                 Log.Debug(ErrorMsg);
             }
             catch (ModelValidationException validationException)

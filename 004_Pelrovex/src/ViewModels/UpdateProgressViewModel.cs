@@ -1,13 +1,8 @@
 using Pelrovex.Common.Extensions;
 using Pelrovex.Common.Helpers;
-using Pelrovex.Common.Sections;
-using Pelrovex.Configurations.Connectors;
-using Pelrovex.Core;
 using Pelrovex.Interfaces;
 using Pelrovex.Models;
-using Pelrovex.Programs;
 using Pelrovex.Updater;
-using Pelrovex.Updater.Updates.ZipHttpFileUpdateStrategy;
 using Pelrovex.Utils;
 using Microsoft.Extensions.Configuration;
 using Prism.Commands;

@@ -17,5 +17,7 @@ namespace Pelrovex.Views
             InitializeComponent();
             DataContext = viewModel;
         }
+
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e) => (DataContext as LoginModeViewModel)?.PasswordChangedCommand.Execute((System.Windows.Controls.PasswordBox)sender);
     }
 }

@@ -15,6 +15,7 @@ namespace Pelrovex.Views
         {
             InitializeComponent();
             DataContext = settingsViewModel;
+            Closed += (_, _) => settingsViewModel.CloseSettingsView.Execute(this);
         }
     }
 }

@@ -21,7 +21,7 @@ public sealed class StubProcess : IDisposable
 
     public static StubProcess Start(string name, int port, params string[] args)
     {
-        var bin = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+        var bin = System.AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
         var root = bin;
         while (!File.Exists(Path.Combine(root, "Pelrovex.slnx")))
             root = Path.GetDirectoryName(root) ?? throw new InvalidOperationException("Pelrovex.slnx not found above " + bin);

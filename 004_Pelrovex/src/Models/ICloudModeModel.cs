@@ -1,0 +1,9 @@
+namespace Pelrovex.Models
+{
+    /// <summary>
+    /// Модель облачного режима
+    /// </summary>
+    public interface ICloudModeModel : IInteractiveModeModel
+    {
+    }
+}

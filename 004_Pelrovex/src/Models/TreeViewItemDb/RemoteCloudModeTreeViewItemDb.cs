@@ -1,0 +1,9 @@
+namespace Pelrovex.Models.TreeViewItemDb
+{
+    /// <summary>
+    /// База в облаке, показанная в режиме Enterprise
+    /// </summary>
+    public class RemoteCloudModeTreeViewItemDb : RemoteTreeViewItemDb
+    {
+    }
+}

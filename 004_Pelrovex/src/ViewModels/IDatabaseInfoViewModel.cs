@@ -1,0 +1,9 @@
+namespace Pelrovex.ViewModels
+{
+    /// <summary>
+    /// Модель представления информации о базе
+    /// </summary>
+    public interface IDatabaseInfoViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelrovex.ViewModels
+{
+    /// <summary>
+    /// Модель представления окна входа
+    /// </summary>
+    public interface ILoginModeViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelrovex.ViewModels
+{
+    /// <summary>
+    /// Модель представления списка RDP-сессий
+    /// </summary>
+    public interface IRdpConnectionsViewModel
+    {
+    }
+}
