@@ -22,9 +22,7 @@ public sealed class StubProcess : IDisposable
     public static StubProcess Start(string name, int port, params string[] args)
     {
         var bin = System.AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-        var root = bin;
-        while (!File.Exists(Path.Combine(root, "Pelrovex.slnx")))
-            root = Path.GetDirectoryName(root) ?? throw new InvalidOperationException("Pelrovex.slnx not found above " + bin);
+        var root = RepoRoot;
         // The test output path is .../bin/<Configuration>/<tfm>/, so the configuration is two levels up.
         var configuration = Path.GetFileName(Path.GetDirectoryName(bin));
         var dll = Path.Combine(root, "stubs", name, "bin", configuration, "net10.0", name + ".dll");
@@ -64,6 +62,18 @@ public sealed class StubProcess : IDisposable
                 stub.Dispose();
                 throw new TimeoutException($"{name} did not open port {port} in 20 s:\n{stub.Output}");
             }
+        }
+    }
+
+    /// <summary>The checkout's root: the folder above the test output that holds Pelrovex.slnx.</summary>
+    public static string RepoRoot
+    {
+        get
+        {
+            var root = System.AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Pelrovex.slnx")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new InvalidOperationException("Pelrovex.slnx not found");
+            return root;
         }
     }
 
