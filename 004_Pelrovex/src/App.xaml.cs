@@ -7,7 +7,6 @@ using Jalrorex.Logger;
 using Jalrorex.Logger.Serilog;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
 using Pelrovex.AppContext;
 using Pelrovex.Authorization;
 using Pelrovex.Authorization.Impersonation;
@@ -20,6 +19,7 @@ using Pelrovex.DataContracts.Data;
 using Pelrovex.DataProviders;
 using Pelrovex.Models;
 using Pelrovex.Options;
+using OptionsFactory = Microsoft.Extensions.Options.Options;
 using Pelrovex.Proxy.Notification;
 using Pelrovex.Services.AccountDatabaseServices;
 using Pelrovex.Utils;
@@ -80,13 +80,13 @@ namespace Pelrovex
             SerilogConfig.ConfigureSerilog(new LocalLogsConfigDto("logs/Pelrovex.log"),
                 Configuration.GetSection("ElasticConfig").Get<ElasticConfigDto>());
 
+            // Каждая секция читается один раз; окна получают те же объекты через IOptions
+            GlobalSettings = Configuration.GetSection(nameof(GlobalSettings)).Get<GlobalSettings>();
+            UpdateSettings = Configuration.GetSection(nameof(UpdateSettings)).Get<UpdateSettings>();
+            Styles = Configuration.GetSection(nameof(Styles)).Get<Styles>();
+            ServiceType = Configuration.GetSection(nameof(ServiceType)).Get<ServiceType>();
             ServiceProvider = ConfigureServices(new ServiceCollection()).BuildServiceProvider();
             Logger42.Init(ServiceProvider);
-
-            GlobalSettings = ServiceProvider.GetRequiredService<IOptions<GlobalSettings>>().Value;
-            UpdateSettings = ServiceProvider.GetRequiredService<IOptions<UpdateSettings>>().Value;
-            Styles = ServiceProvider.GetRequiredService<IOptions<Styles>>().Value;
-            ServiceType = ServiceProvider.GetRequiredService<IOptions<ServiceType>>().Value;
             CurrentContext.SetIsRemoteAppMode(GlobalSettings.AppMode == AppModes.Rdp);
             AuthProvider = ServiceProvider.GetRequiredService<IAuthProvider>();
 
@@ -171,10 +171,10 @@ namespace Pelrovex
 
         private IServiceCollection ConfigureServices(IServiceCollection services)
         {
-            services.Configure<GlobalSettings>(Configuration.GetSection(nameof(GlobalSettings)));
-            services.Configure<ServiceType>(Configuration.GetSection(nameof(ServiceType)));
-            services.Configure<UpdateSettings>(Configuration.GetSection(nameof(UpdateSettings)));
-            services.Configure<Styles>(Configuration.GetSection(nameof(Styles)));
+            services.AddSingleton(OptionsFactory.Create(GlobalSettings));
+            services.AddSingleton(OptionsFactory.Create(ServiceType));
+            services.AddSingleton(OptionsFactory.Create(UpdateSettings));
+            services.AddSingleton(OptionsFactory.Create(Styles));
 
             services.AddSingleton<IApplication>(this);
             services.AddSingleton<ILogger42, SerilogLogger42>();
@@ -185,7 +185,7 @@ namespace Pelrovex
             services.AddSingleton<IRemoteAccountDatabaseService, RemoteAccountDatabaseService>();
             services.AddSingleton<ILocalAccountDatabaseService, LocalAccountDatabaseService>();
 
-            if (Configuration.GetSection(nameof(GlobalSettings)).Get<GlobalSettings>()?.AppMode == AppModes.Client)
+            if (GlobalSettings.AppMode == AppModes.Client)
             {
                 services.AddSingleton<IAuthProvider, ClientModePersistentAuthProvider>();
                 services.AddSingleton<IUserImpersonator, ClientUserImpersonatorByToken>();

@@ -1,6 +1,6 @@
+using System;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using Pelrovex.AppContext;
 
@@ -8,8 +8,6 @@ namespace Pelrovex.Helpers
 {
     public static class IpAddressDeterminationHelper
     {
-        private static readonly HttpClient Client = new HttpClient();
-
         /// <summary>
         /// Адрес IPv4 этой машины в локальной сети
         /// </summary>
@@ -28,7 +26,7 @@ namespace Pelrovex.Helpers
             if (string.IsNullOrEmpty(serviceUrl))
                 return null;
 
-            return Client.GetStringAsync(serviceUrl).GetAwaiter().GetResult().Trim();
+            return HttpClientHelper.GetAsStringAsync(new Uri(serviceUrl)).GetAwaiter().GetResult().Trim();
         }
     }
 }
