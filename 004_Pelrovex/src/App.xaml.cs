@@ -4,24 +4,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Jalrorex.Logger;
-using Jalrorex.Logger.Serilog;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Pelrovex.AppContext;
 using Pelrovex.Authorization;
 using Pelrovex.Authorization.Impersonation;
 using Pelrovex.Authorization.Tickets;
-using Pelrovex.Authorization.Tickets.Storage;
 using Pelrovex.Common.Enums;
 using Pelrovex.Common.Extensions;
-using Pelrovex.DatabaseLauncher;
 using Pelrovex.DataContracts.Data;
-using Pelrovex.DataProviders;
-using Pelrovex.Models;
 using Pelrovex.Options;
-using OptionsFactory = Microsoft.Extensions.Options.Options;
 using Pelrovex.Proxy.Notification;
-using Pelrovex.Services.AccountDatabaseServices;
 using Pelrovex.Utils;
 using Pelrovex.ViewModels;
 using Pelrovex.Views;
@@ -29,7 +22,7 @@ using Pelrovex.Views;
 namespace Pelrovex
 {
     /// <summary>
-    /// Приложение: настройки, контейнер зависимостей и порядок окон —
+    /// Приложение: порядок окон —
     /// проверка обновлений, вход (по сохранённому билету или в окне входа), окно режима.
     /// </summary>
     public partial class App : IApplication
@@ -73,28 +66,6 @@ namespace Pelrovex
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            Configuration = new ConfigurationBuilder()
-                .SetBasePath(System.AppContext.BaseDirectory)
-                .AddJsonFile("appsettings.json")
-                .Build();
-            SerilogConfig.ConfigureSerilog(new LocalLogsConfigDto("logs/Pelrovex.log"),
-                Configuration.GetSection("ElasticConfig").Get<ElasticConfigDto>());
-
-            // Каждая секция читается один раз; окна получают те же объекты через IOptions
-            GlobalSettings = Configuration.GetSection(nameof(GlobalSettings)).Get<GlobalSettings>();
-            UpdateSettings = Configuration.GetSection(nameof(UpdateSettings)).Get<UpdateSettings>();
-            Styles = Configuration.GetSection(nameof(Styles)).Get<Styles>();
-            ServiceType = Configuration.GetSection(nameof(ServiceType)).Get<ServiceType>();
-            ServiceProvider = ConfigureServices(new ServiceCollection()).BuildServiceProvider();
-            Logger42.Init(ServiceProvider);
-            CurrentContext.SetIsRemoteAppMode(GlobalSettings.AppMode == AppModes.Rdp);
-            AuthProvider = ServiceProvider.GetRequiredService<IAuthProvider>();
-
-            Settings = Link42XmlSettings.Load();
-            ManuallyAddedPlatforms.AddRange(Settings.ManuallyAddedPlatforms.Select(product =>
-                new OneSPlatform { PathToPlatform = product.Path, VersionString = product.Version }));
-            Installed1CPlatforms = InstalledProduct.Find1CPlatforms();
-
             var updateViewModel = ServiceProvider.GetRequiredService<UpdateProgressViewModel>();
             updateViewModel.OnCheckingForUpdateCompleted += async (_, _) => await SignInAsync();
             var updateView = ServiceProvider.GetRequiredService<UpdateProgressView>();
@@ -153,72 +124,15 @@ namespace Pelrovex
         }
 
         /// <summary>
-        /// Окно входа начинает без билета; закрытое после входа, оно открывает окно режима
+        /// Окно входа начинает без билета; после входа окно режима открывается до его закрытия
         /// </summary>
-        private LoginModeView CreateLoginModeView(IServiceProvider provider)
+        internal LoginModeView CreateLoginModeView(IServiceProvider provider)
         {
             Ticket = null;
             var view = new LoginModeView(provider.GetRequiredService<ILoginModeViewModel>());
-            view.Closed += (_, _) =>
-            {
-                if (Ticket == null)
-                    Shutdown();
-                else
-                    ShowModeView();
-            };
+            view.Closing += (_, _) => { if (Ticket != null) ShowModeView(); };
+            view.Closed += (_, _) => { if (Ticket == null) Shutdown(); };
             return view;
-        }
-
-        private IServiceCollection ConfigureServices(IServiceCollection services)
-        {
-            services.AddSingleton(OptionsFactory.Create(GlobalSettings));
-            services.AddSingleton(OptionsFactory.Create(ServiceType));
-            services.AddSingleton(OptionsFactory.Create(UpdateSettings));
-            services.AddSingleton(OptionsFactory.Create(Styles));
-
-            services.AddSingleton<IApplication>(this);
-            services.AddSingleton<ILogger42, SerilogLogger42>();
-            services.AddTransient<ITicket, Ticket>();
-            services.AddSingleton<ISecureTicketStorage, SecureTicketStorage>();
-            services.AddSingleton<ILocalDbDataProvider>(_ => new LocalDbDataProvider());
-            services.AddSingleton<IAccountDatabaseLauncher, AccountDatabaseCloudLauncher>();
-            services.AddSingleton<IRemoteAccountDatabaseService, RemoteAccountDatabaseService>();
-            services.AddSingleton<ILocalAccountDatabaseService, LocalAccountDatabaseService>();
-
-            if (GlobalSettings.AppMode == AppModes.Client)
-            {
-                services.AddSingleton<IAuthProvider, ClientModePersistentAuthProvider>();
-                services.AddSingleton<IUserImpersonator, ClientUserImpersonatorByToken>();
-                services.AddSingleton<IClientModeModel, ClientModeModel>();
-                services.AddSingleton<IInteractiveModeModel>(provider => provider.GetRequiredService<IClientModeModel>());
-                services.AddTransient<IClientModeViewModel, ClientModeViewModel>();
-                services.AddTransient<ClientModeView>();
-            }
-            else
-            {
-                services.AddSingleton<IAuthProvider, CloudModeAuthProvider>();
-                services.AddSingleton<IUserImpersonator, CloudUserImpersonator>();
-                services.AddSingleton<ICloudModeModel, CloudModeModel>();
-                services.AddSingleton<IInteractiveModeModel>(provider => provider.GetRequiredService<ICloudModeModel>());
-                services.AddTransient<ICloudModeViewModel, CloudModeViewModel>();
-                services.AddTransient<CloudModeView>();
-            }
-
-            services.AddTransient<ILoginModeModel, LoginModeModel>();
-            services.AddTransient<ILoginModeViewModel, LoginModeViewModel>();
-            services.AddTransient(CreateLoginModeView);
-
-            services.AddTransient<IRdpConnectionsModel, RdpConnectionsModel>();
-            services.AddTransient<IRdpConnectionsViewModel, RdpConnectionsViewModel>();
-            services.AddTransient<RdpConnectionsView>();
-            services.AddTransient<RdpSettingsViewModel>();
-            services.AddTransient<RdpSettingsView>();
-
-            services.AddSingleton<UpdateProgressModel>();
-            services.AddSingleton<UpdateProgressViewModel>();
-            services.AddSingleton<IUpdateProgressViewModel>(provider => provider.GetRequiredService<UpdateProgressViewModel>());
-            services.AddSingleton<UpdateProgressView>();
-            return services;
         }
     }
 }

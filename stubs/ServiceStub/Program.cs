@@ -342,6 +342,7 @@ app.MapMethods("download/{name}", ["GET", "HEAD"], (string name) =>
 
 app.MapGet("signup", () => Html("Регистрация", "<p>Создание учётной записи в облаке.</p>"));
 app.MapGet("resetpassword", () => Html("Восстановление пароля", "<p>Ссылка для сброса пароля будет отправлена на e-mail.</p>"));
+app.MapGet("thinclient", () => Html("Тонкий клиент 1С", "<p>Дистрибутив тонкого клиента 1С:Предприятия здесь не хранится: это страница-заглушка облака.</p>"));
 app.MapGet("billing", () =>
 {
     lock (st) return Html("Баланс", "<ul>" + string.Concat(st.Accounts.Select(a => $"<li>{Enc(a.Caption)}: {a.Balance} руб.</li>")) + "</ul>");

@@ -159,7 +159,7 @@ public class ServiceJobTests : IClassFixture<ServiceStubFixture>
 
         var folder = Directory.CreateTempSubdirectory().FullName;
         var result = await ParallelDownloader.Download(new Uri(site.BitDepths.First().DownloadLink), folder, 4);
-        var installer = Path.Combine(StubProcess.RepoRoot, "stubs", "ServiceStub", "installer", "PelrovexSetup.exe");
+        var installer = Path.Combine(StubProcess.RepoRoot, "stubs", "ServiceStub", "installer", "PelrovexSetup.cmd");
         Assert.Equal(File.ReadAllBytes(installer), File.ReadAllBytes(result.FilePath));
         Directory.Delete(folder, true);
 
