@@ -1,5 +1,6 @@
 using System.Configuration;
 using System.Net;
+using Cysabex.WebSocketCommands.Implementation;
 using Jalrorex.Logger;
 using Newtonsoft.Json.Linq;
 using Pelrovex.AppContext;
@@ -7,6 +8,7 @@ using Pelrovex.Authorization;
 using Pelrovex.Authorization.Impersonation;
 using Pelrovex.Common.Encrypt;
 using Pelrovex.Common.Enums;
+using Pelrovex.Common.Extensions;
 using Pelrovex.Common.Helpers;
 using Pelrovex.DatabaseLauncher;
 using Pelrovex.DataContracts.Data;
@@ -146,6 +148,24 @@ public class ServiceJobTests : IClassFixture<ServiceStubFixture>
             new RemoteClientModeTreeViewItemDb { ObjectModel = databases.Single(db => db.ID == InProcessingBaseId) }, app);
         Assert.False(notReady.LaunchAllowed);
         Assert.Contains("InProcessing", notReady.ValidationErrorMessage);
+    }
+
+    [Fact]
+    public async Task SocketOfSignedInUserReceivesServerCommand()
+    {
+        var (app, _) = await SignIn(_service);
+        var received = new TaskCompletionSource<WebSocketCommand>();
+        using var socket = new WebSocketSharp.WebSocket(app.ServiceType.WsServer.HostUri);
+        // The cookie the program's WsConnectionProvider sends outside Rdp mode
+        socket.SetCookie(new WebSocketSharp.Net.Cookie("Token", app.Ticket.AuthenticationJsonWebToken));
+        socket.OnMessage += (_, e) => received.TrySetResult(e.Data.DeserializeFromJson<WebSocketCommand>());
+        socket.Connect();
+
+        using var http = new HttpClient();
+        (await http.PutAsync(new Uri(_service, $"admin/databases/{FileBaseId}"), new StringContent("{\"State\":\"Ready\"}"))).EnsureSuccessStatusCode();
+
+        var command = Assert.IsType<UpdateDatabaseCommand>(await received.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        Assert.Equal(FileBaseId, command.AccountDatabase.ID);
     }
 
     [Fact]
