@@ -6,7 +6,7 @@ using Pelrovex.Proxy;
 namespace Pelrovex.Helpers
 {
     /// <summary>
-    /// Запуск внешних процессов: клиента 1С и установщика обновления
+    /// Запуск внешних процессов: клиента 1С, установщика обновления, браузера
     /// </summary>
     public static class ProcessWindowHelper
     {
@@ -25,7 +25,7 @@ namespace Pelrovex.Helpers
         }
 
         /// <summary>
-        /// Открывает файл так, как его открыла бы оболочка (установщик обновления)
+        /// Открывает файл или адрес так, как его открыла бы оболочка (установщик обновления, страница в браузере)
         /// </summary>
         public static void OpenProcess(string path)
         {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Pelrovex.DatabaseLauncher;
 using Pelrovex.DataProviders;
+using Pelrovex.Helpers;
 using Pelrovex.Options;
 using Pelrovex.Services.AccountDatabaseServices;
 
@@ -41,8 +41,7 @@ namespace Pelrovex.Models
         /// </summary>
         protected static void OpenCpPage(ServiceType serviceType, string path)
         {
-            var uri = new UriBuilder(serviceType.Cp.HostUri) { Path = path }.Uri;
-            Process.Start(new ProcessStartInfo(uri.ToString()) { UseShellExecute = true });
+            ProcessWindowHelper.OpenProcess(new UriBuilder(serviceType.Cp.HostUri) { Path = path }.Uri.ToString());
         }
     }
 }
