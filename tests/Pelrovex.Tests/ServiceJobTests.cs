@@ -205,5 +205,10 @@ public class ServiceJobTests : IClassFixture<ServiceStubFixture>
 
         await Assert.ThrowsAsync<AccessDeniedException>(() => HttpClientHelper.GetAsStringAsync(endpoint,
             new System.Collections.Specialized.NameValueCollection { ["login"] = "user2" }, AppModes.Client));
+
+        // Before sign-in (the update's download counter) a Cloud-mode request has no ticket and goes without authorisation.
+        CurrentContext.Application = new TestApplication(_service, AppModes.Cloud);
+        Assert.Contains("true", await HttpClientHelper.PostAsStringAsync(new Uri(_service, "pelrovex-configuration/counter/increase"),
+            "{\"Version\":\"99.0.0.0\"}", "application/json", AppModes.Cloud));
     }
 }

@@ -118,7 +118,8 @@ namespace Pelrovex.Helpers
 
         private static HttpRequestMessage Authorize(HttpRequestMessage request, AppModes? mode)
         {
-            switch (mode)
+            // Before sign-in (the update check) there is no ticket: the request goes without authorisation.
+            switch (mode != AppModes.Client && CurrentContext.Application?.Ticket == null ? null : mode)
             {
                 case AppModes.Client when !string.IsNullOrEmpty(HttpExtensions.AuthenticationJsonWebToken):
                     request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", HttpExtensions.AuthenticationJsonWebToken);
