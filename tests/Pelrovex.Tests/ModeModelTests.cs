@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using Jalrorex.Logger;
 using Microsoft.Extensions.DependencyInjection;
@@ -65,7 +66,8 @@ public class ModeModelTests : IClassFixture<ServiceStubFixture>
             ObjectModel = CurrentContext.CloudDatabasesList.GetAll().Single(db => db.ID == Guid.Parse(id)),
         };
 
-        var (status, _) = await Remote("d1000000-0000-0000-0000-000000000002").Launch(OneSLaunchMode.Enterprise);
+        // On one thread that runs its own continuations, as the window's dispatcher does.
+        var (status, _) = await OnOneThread(() => Remote("d1000000-0000-0000-0000-000000000002").Launch(OneSLaunchMode.Enterprise));
         Assert.Equal(DatabaseStartupStatus.Success, status);
         for (var i = 0; i < 50 && File.ReadAllText(log).Length == 0; i++)
             await Task.Delay(100);
@@ -84,6 +86,32 @@ public class ModeModelTests : IClassFixture<ServiceStubFixture>
         // A service that can't be reached is worth retrying.
         app.Ticket.IssuedBy = new Uri($"http://127.0.0.1:{StubProcess.FreePort()}/");
         Assert.Equal(DatabaseStartupStatus.RetrievableError, (await Remote("d1000000-0000-0000-0000-000000000002").Launch(OneSLaunchMode.Designer)).Item1);
+    }
+
+    /// <summary>
+    /// Runs the work on a new thread whose SynchronizationContext queues continuations back to it, like a
+    /// dispatcher: a continuation that the thread blocks on never runs, and the result times out.
+    /// </summary>
+    private static Task<T> OnOneThread<T>(Func<Task<T>> work)
+    {
+        var result = new TaskCompletionSource<T>();
+        var thread = new Thread(() =>
+        {
+            var queue = new BlockingCollection<Action>();
+            SynchronizationContext.SetSynchronizationContext(new QueueContext(queue));
+            var task = work();
+            while (!task.IsCompleted)
+                if (queue.TryTake(out var next, 50))
+                    next();
+            result.TrySetFromTask(task);
+        }) { IsBackground = true };
+        thread.Start();
+        return result.Task.WaitAsync(TimeSpan.FromSeconds(20));
+    }
+
+    private sealed class QueueContext(BlockingCollection<Action> queue) : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object? state) => queue.Add(() => d(state));
     }
 
     [Fact]

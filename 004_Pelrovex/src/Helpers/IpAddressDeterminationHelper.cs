@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Pelrovex.AppContext;
 
 namespace Pelrovex.Helpers
@@ -26,7 +27,8 @@ namespace Pelrovex.Helpers
             if (string.IsNullOrEmpty(serviceUrl))
                 return null;
 
-            return HttpClientHelper.GetAsStringAsync(new Uri(serviceUrl)).GetAwaiter().GetResult().Trim();
+            // Off the caller's context: a window's thread that waits here can't also run the request's continuations.
+            return Task.Run(() => HttpClientHelper.GetAsStringAsync(new Uri(serviceUrl))).GetAwaiter().GetResult().Trim();
         }
     }
 }
