@@ -118,9 +118,10 @@ public abstract class BaseViewModel : BindableBase
 
     private void CloseAction(ICloseable closeable)
     {
-        // The connection is closed before the window, so it is not left open after the view goes
-        // away.
+        // The connection and the local refresh timer stop before the window closes, so neither
+        // keeps working after the view goes away (after a logout, for a signed-out user).
         WsConnectionProvider.CloseConnection();
+        LocalDbListPeriodicRefreshService.IsEnabled = false;
         closeable.Close();
     }
 
