@@ -48,6 +48,10 @@ namespace Pelrovex.Authorization
                 "Application/json",
                 settings.AppMode));
 
+            // An empty reply or one without both tokens is no sign-in, so no ticket is made or saved.
+            if (string.IsNullOrEmpty(authResponse?.JsonWebToken) || string.IsNullOrEmpty(authResponse.RefreshToken))
+                throw new InvalidOperationException("Сервер аутентификации не выдал токены");
+
             // Tokens go into the static HttpExtensions holders so that later requests and
             // refreshes read them from there. This happens before the ticket is returned.
             HttpExtensions.AuthenticationJsonWebToken = authResponse.JsonWebToken;

@@ -119,7 +119,8 @@ namespace Pelrovex.Authorization.Tickets.Storage
                 var directory = Directory.CreateDirectory(Path.GetDirectoryName(FileName) ?? throw new InvalidOperationException());
                 if (!directory.Exists)
                     throw new DirectoryNotFoundException($"Путь {directory.Name} не существует");
-                using (var file = File.OpenWrite(FileName))
+                // File.Create empties an existing file, so no bytes of a longer old ticket remain.
+                using (var file = File.Create(FileName))
                 using (var asymetricRsa = new RsaWithCspKey(ConstRsaSecureContainerName))
                 {
                     // The key and IV are RSA-encrypted separately. Load decrypts each field on its
