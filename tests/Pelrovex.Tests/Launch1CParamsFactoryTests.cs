@@ -37,9 +37,9 @@ public class Launch1CParamsFactoryTests
         { "thick", FileBase(LaunchType.ThickClient), false, "1cv8.exe", "ENTERPRISE /F \"C:\\Bases\\Acc\";/RunModeOrdinaryApplication", LaunchType.ThickClient },
         { "thick with parameters", FileBase(LaunchType.ThickClient, "/UseHwLicenses"), false, "1cv8.exe", "ENTERPRISE /F \"C:\\Bases\\Acc\";/UseHwLicenses", LaunchType.ThickClient },
         { "thin", new AccountDatabasePropertiesDTO { ServerName = "srv", DbName = "db", LaunchType = (int)LaunchType.ThinClient, LaunchParameters = "/L ru" }, false, "1cv8c.exe", "ENTERPRISE /S srv\\db /L ru", LaunchType.ThinClient },
-        { "auto 8.3", FileBase(LaunchType.AutoMod), false, "1cv8.exe", "ENTERPRISE /F \"C:\\Bases\\Acc\";", LaunchType.ThickClient },
-        { "auto other", new AccountDatabasePropertiesDTO { IsFile = true, FilePath = "C:\\B", LaunchType = (int)LaunchType.Active, ApplicationName = "8.2" }, false, "1cv8c.exe", "ENTERPRISE /F \"C:\\B\";", LaunchType.ThinClient },
-        { "fallback", FileBase(LaunchType.Remote), false, "1cv8.exe", "ENTERPRISE /F \"C:\\Bases\\Acc\";", LaunchType.ThickClient },
+        { "auto 8.3", FileBase(LaunchType.AutoMod), false, "1cv8c.exe", "ENTERPRISE /F \"C:\\Bases\\Acc\";", LaunchType.ThinClient },
+        { "auto other", new AccountDatabasePropertiesDTO { IsFile = true, FilePath = "C:\\B", LaunchType = (int)LaunchType.Active, ApplicationName = "8.2" }, false, "1cv8.exe", "ENTERPRISE /F \"C:\\B\";", LaunchType.ThickClient },
+        { "fallback", FileBase(LaunchType.Remote), false, "1cv8c.exe", "ENTERPRISE /F \"C:\\Bases\\Acc\";", LaunchType.ThinClient },
     };
 
     [Theory]

@@ -71,7 +71,7 @@ public class ModeModelTests : IClassFixture<ServiceStubFixture>
         Assert.Equal(DatabaseStartupStatus.Success, status);
         for (var i = 0; i < 50 && File.ReadAllText(log).Length == 0; i++)
             await Task.Delay(100);
-        Assert.StartsWith("1cv8.exe\tENTERPRISE\t/S\tsrv1c.local\\zup_romashka", File.ReadAllText(log));
+        Assert.StartsWith("1cv8c.exe\tENTERPRISE\t/S\tsrv1c.local\\zup_romashka", File.ReadAllText(log));
         File.Delete(log);
 
         var (notReady, instructions) = await Remote("d1000000-0000-0000-0000-000000000003").Launch(OneSLaunchMode.Enterprise);

@@ -338,11 +338,11 @@ namespace Pelrovex.DatabaseLauncher
         private static Run1CProcessArguments GetAutoParams(IAccountDatabasePropertiesDTO database, IAccountDatabaseLaunchInstructionsDto instruction)
         {
             var connectionString = GetEnterpriseConnectionString(database, database.LaunchParameters);
-            // Only an ApplicationName that matches the V83 display name starts the thick client.
-            // Any other name, including null, starts the thin client.
+            // Only an ApplicationName that matches the V83 display name starts the thin client.
+            // Any other name, including null, starts the thick client.
             var launchType = database.ApplicationName == Common.Enums.PlatformType.V83.GetDisplayName()
-                ? LaunchType.ThickClient
-                : LaunchType.ThinClient;
+                ? LaunchType.ThinClient
+                : LaunchType.ThickClient;
 
             var clientFileName = launchType == LaunchType.ThickClient
                 ? "1cv8.exe"

@@ -61,6 +61,8 @@ namespace Pelrovex.ViewModels
 
         private async Task DoOnTimerExpired(GlobalSettings settings)
         {
+            // The timer stands still while an attempt runs, so a slow attempt never overlaps the next.
+            _relaunchTimer.Stop();
             var retriableResult = await _launchFunc();
 
             switch (retriableResult)

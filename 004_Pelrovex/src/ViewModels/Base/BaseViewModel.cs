@@ -391,7 +391,8 @@ public abstract class BaseViewModel : BindableBase
         void ErrorLaunchDb()
         {
             GlobalAnimationVisible = Visibility.Hidden;
-            MessageBoxNotification.ShowErrorBox(res.Item2.ValidationErrorMessage);
+            // Instructions stay null when no attempt returned any.
+            MessageBoxNotification.ShowErrorBox(res.Item2?.ValidationErrorMessage);
         }
 
         void successLaunchDb()
@@ -419,14 +420,14 @@ public abstract class BaseViewModel : BindableBase
 
         GlobalAnimationVisible = Visibility.Visible;
         var res = (DatabaseStartupStatus.RetrievableError, (DataContracts.Data.IAccountDatabaseLaunchInstructionsDto)null);
+        // As in the Enterprise launch, every retry launches the database selected now.
+        var itemToRelaunch = SelectedItem;
 
         _dbLauncherWithRetry.Launch(LaunchDb, ErrorLaunchDb, SuccessLaunchDb, settings);
 
         async Task<DatabaseStartupStatus> LaunchDb()
         {
-            // Unlike the Enterprise launch, each retry reads SelectedItem again, so a selection
-            // change between attempts changes the target.
-            res = await SelectedItem.Launch(OneSLaunchMode.Designer);
+            res = await itemToRelaunch.Launch(OneSLaunchMode.Designer);
             return res.Item1;
         }
 
