@@ -74,6 +74,13 @@ public class ServiceJobTests : IClassFixture<ServiceStubFixture>
         var wrong = await Assert.ThrowsAsync<ModelValidationException>(() =>
             app.AuthProvider.Authorize(app.ServiceType, app.GlobalSettings, new NetworkCredential("demo", "wrong")));
         Assert.Equal("Неверный логин или пароль", wrong.Message);
+
+        // A reply without tokens is no sign-in: nothing replaces the saved ticket.
+        var saved = storage.Saved;
+        using var noTokens = new RawHttpServer(_ => "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 2\r\nConnection: close\r\n\r\n{}");
+        await Assert.ThrowsAsync<InvalidOperationException>(() => app.AuthProvider.Authorize(
+            new TestApplication(noTokens.Uri, AppModes.Client).ServiceType, app.GlobalSettings, new NetworkCredential("demo", "demo123")));
+        Assert.Same(saved, storage.Saved);
     }
 
     [Fact]
@@ -190,6 +197,24 @@ public class ServiceJobTests : IClassFixture<ServiceStubFixture>
         Assert.Equal("2", configuration.AppSettings.Settings["UpdateTestKey"].Value);
         configuration.AppSettings.Settings.Remove("UpdateTestKey");
         configuration.Save();
+    }
+
+    [Fact]
+    public async Task DownloadTakesAnUnsizedFileWholeAndRefusesAWholeBodyForARange()
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        const string body = "0123456789";
+        using var unsized = new RawHttpServer(head => head.StartsWith("HEAD")
+            ? "HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\nConnection: close\r\n\r\n"
+            : $"HTTP/1.1 200 OK\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n{body}");
+        var result = await ParallelDownloader.Download(new Uri(unsized.Uri, "setup.cmd"), folder, 4);
+        Assert.Equal(body, File.ReadAllText(result.FilePath));
+
+        // A server that ignores Range sends the whole file for every part.
+        using var rangeIgnored = new RawHttpServer(head =>
+            $"HTTP/1.1 200 OK\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n{(head.StartsWith("HEAD") ? "" : body)}");
+        await Assert.ThrowsAsync<AggregateException>(() => ParallelDownloader.Download(new Uri(rangeIgnored.Uri, "setup.cmd"), folder, 2));
+        Directory.Delete(folder, true);
     }
 
     [Fact]

@@ -37,7 +37,11 @@ namespace Pelrovex.Updater
 
             // Determine how many bytes each download should retrieve
             var response = await client.SendAsync(new HttpRequestMessage(HttpMethod.Head, uri));
+            response.EnsureSuccessStatusCode();
             var contentSize = response.Content.Headers.ContentLength ?? 0;
+            // Without a known size the whole file comes in one request with no range
+            if (contentSize == 0)
+                numberOfParallelDownloads = 1;
 
             // Prepare existing files for writing if exists
             if (File.Exists(destinationFilePath)) File.Delete(destinationFilePath);
@@ -59,29 +63,45 @@ namespace Pelrovex.Updater
 
             var startTime = DateTime.Now;
             var i1 = 0;
-            Parallel.ForEach(ranges,
-                new ParallelOptions { MaxDegreeOfParallelism = numberOfParallelDownloads },
-                readRange =>
-                {
-                    var rangeIndex = ranges.IndexOf(readRange);
-                    var handler = new HttpClientHandler();
-                    handler.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
-                    using var httpClient = new HttpClient(handler);
-                    var message = new HttpRequestMessage
+            try
+            {
+                Parallel.ForEach(ranges,
+                    new ParallelOptions { MaxDegreeOfParallelism = numberOfParallelDownloads },
+                    readRange =>
                     {
-                        RequestUri = uri
-                    };
-                    message.Headers.Range =
-                        new System.Net.Http.Headers.RangeHeaderValue(readRange.Start, readRange.End);
-                    var response = httpClient.Send(message);
-                    var tempFilePath = Path.GetTempFileName();
-                    using var tempFileStream = new FileStream(tempFilePath, FileMode.Create,
-                        FileAccess.Write,
-                        FileShare.Write);
-                    response.Content.ReadAsStream().CopyTo(tempFileStream);
-                    tempFilesDictionary.TryAdd(rangeIndex, tempFilePath);
-                    Interlocked.Increment(ref i1);
-                });
+                        var rangeIndex = ranges.IndexOf(readRange);
+                        var handler = new HttpClientHandler();
+                        handler.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+                        using var httpClient = new HttpClient(handler);
+                        var message = new HttpRequestMessage
+                        {
+                            RequestUri = uri
+                        };
+                        if (readRange.End >= 0)
+                            message.Headers.Range =
+                                new System.Net.Http.Headers.RangeHeaderValue(readRange.Start, readRange.End);
+                        var response = httpClient.Send(message);
+                        // A ranged request must get just its part; the whole body or an error page would corrupt the file
+                        if (response.StatusCode != (message.Headers.Range == null ? HttpStatusCode.OK : HttpStatusCode.PartialContent))
+                            throw new HttpRequestException($"{(int)response.StatusCode} {response.ReasonPhrase}", null, response.StatusCode);
+                        var tempFilePath = Path.GetTempFileName();
+                        tempFilesDictionary.TryAdd(rangeIndex, tempFilePath);
+                        using var tempFileStream = new FileStream(tempFilePath, FileMode.Create,
+                            FileAccess.Write,
+                            FileShare.Write);
+                        response.Content.ReadAsStream().CopyTo(tempFileStream);
+                        Interlocked.Increment(ref i1);
+                    });
+            }
+            catch
+            {
+                // A failed range leaves neither its temp files nor a partial destination file behind
+                foreach (var tempFilePath in tempFilesDictionary.Values)
+                    File.Delete(tempFilePath);
+                await writeStream.DisposeAsync();
+                File.Delete(destinationFilePath);
+                throw;
+            }
 
             result.ParallelDownloads = i1;
             result.TimeTaken = DateTime.Now.Subtract(startTime);

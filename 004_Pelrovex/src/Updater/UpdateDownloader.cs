@@ -40,7 +40,8 @@ namespace Pelrovex.Updater
 
                 client.Timeout = TimeSpan.FromMinutes(10);
 
-                await using var ms = await (await client.GetAsync(file.DownloadLink)).Content.ReadAsStreamAsync();
+                // An error status is a failed download, not an update package
+                await using var ms = await (await client.GetAsync(file.DownloadLink)).EnsureSuccessStatusCode().Content.ReadAsStreamAsync();
 
                 await using var fs = File.Create(updatePackPath);
 

@@ -102,9 +102,19 @@ namespace Pelrovex.ViewModels
             }
             catch (Exception ex)
             {
-                // Errors are only logged; in that case no completion event is raised and the
-                // window is not closed.
+                // A failed check or update still ends the check, so the program goes on with the
+                // version it has.
                 Log.Error(ex.GetFullInfo(true));
+                System.Windows.Application.Current.Dispatcher?.Invoke(new Action(() =>
+                    {
+                        OnCheckingForUpdateCompleted?.Invoke(this, new CheckingForUpdateCompletedArgs
+                        {
+                            Status = CheckingForUpdateStatus.Undefined
+                        });
+
+                        _closeable.Close();
+                    })
+                    );
             }
         }
 
