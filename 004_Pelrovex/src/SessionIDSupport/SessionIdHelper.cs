@@ -31,6 +31,9 @@ namespace Pelrovex.SessionIDSupport
         [DllImport("kernel32.dll")]
         public static extern int GetCurrentThreadId();
 
+        [DllImport("kernel32.dll")]
+        static extern IntPtr LocalFree(IntPtr hMem);
+
         /// <summary>
         /// Reads the SID of the desktop the calling thread is attached to, using a fixed 100-byte
         /// buffer. A failed conversion throws Win32Exception. A failed string read is only logged,
@@ -55,6 +58,11 @@ namespace Pelrovex.SessionIDSupport
             catch (Exception ex)
             {
                 Log.Error(ex.GetFullInfo());
+            }
+            finally
+            {
+                // The string that ConvertSidToStringSid allocated is released here.
+                LocalFree(strPtr);
             }
             return sid;
         }

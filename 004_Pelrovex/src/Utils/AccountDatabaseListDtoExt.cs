@@ -28,7 +28,7 @@ public static class AccountDatabaseListDtoExt
     {
         // Each item is upcast to the interface so that both list types share a single conversion
         // path.
-        return databasesList.Cast<IAccountDatabasePropertiesDTO>().ToList().ToTreeViewItemDbList(typeOfTreeViewItemDb,
+        return (databasesList ?? new()).Cast<IAccountDatabasePropertiesDTO>().ToList().ToTreeViewItemDbList(typeOfTreeViewItemDb,
             settings, styles);
     }
 

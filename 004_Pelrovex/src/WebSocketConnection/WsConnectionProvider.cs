@@ -54,6 +54,9 @@ namespace Pelrovex.WebSocketConnection
         /// </summary>
         private async Task InstallConnection(ServiceType serviceType, GlobalSettings settings, Styles styles)
         {
+           // One handler instance, so the same one that is added can be removed at the end.
+           EventHandler<MessageEventArgs> onMessage = (_, e) => OnMessageHandler(e, settings, styles);
+
            // Checks the socket state once per pass instead of reacting to close events, so a
            // dropped link is found within about 10 seconds.
            while (_connectionAlive)
@@ -77,7 +80,7 @@ namespace Pelrovex.WebSocketConnection
 
                     // Handlers go on the new socket each pass, because the old socket's handlers
                     // stay with the old object.
-                    _activeWs.OnMessage += (_, e) => OnMessageHandler(e, settings, styles);
+                    _activeWs.OnMessage += onMessage;
                     _activeWs.OnError += OnErrorHandler;
 
                     _activeWs.Connect();
@@ -98,7 +101,7 @@ namespace Pelrovex.WebSocketConnection
 
            if (_activeWs != null)
            {
-                _activeWs.OnMessage -= (_, e) => OnMessageHandler(e, settings, styles);
+                _activeWs.OnMessage -= onMessage;
                 _activeWs.OnError -= OnErrorHandler;
            }
 

@@ -26,12 +26,12 @@ namespace Pelrovex.Authorization.Impersonation
             // endpoint.
             var baseAddress = CurrentContext.Application.Ticket.IssuedBy;
 
-            // With no JWT an empty data object is stored. The request below still runs and can
-            // replace it.
+            // With no JWT no data is kept, so unless the request below loads some the autonomous
+            // profile is used.
             if (String.IsNullOrEmpty(HttpExtensions.AuthenticationJsonWebToken))
             {
                 CurrentContext.Application.ImpersonationData =
-                    await Task.FromResult(new AccountUserImpersonateDataDto());
+                    await Task.FromResult<AccountUserImpersonateDataDto>(null);
             }
             var endpoint = new Uri(baseAddress, "api_v2/AccountUserImpersonateData/GetByAccountUserLogin");
 
@@ -67,8 +67,8 @@ namespace Pelrovex.Authorization.Impersonation
             // Если доступа в облако нет, то представим что в левом экране выбрали "Автономный пользователь"
             if (CurrentContext.Application.ImpersonationData != null)
             {
-                // Existing data, including the empty object set when there is no JWT, is kept. The
-                // autonomous profile is used only when nothing was loaded.
+                // Existing data is kept. The autonomous profile is used only when nothing was
+                // loaded.
                 return;
             }
 

@@ -49,18 +49,21 @@ namespace Pelrovex.Authorization.Impersonation
                 if (result.Error is null)
                 {
                     ImpersonateContextHelper.FillContext(result.Model);
+                    CurrentContext.LastImpersonationException = null;
                     return;
                 }
 
 
                 Log.Error(result.Error.ToString());
+                CurrentContext.LastImpersonationException = new Exception(result.Error.Description);
 
             }
             catch (Exception ex)
             {
-                // Every exception is swallowed and logged only at trace level, so callers see no
-                // failure.
+                // Every exception is logged only at trace level and recorded, as the client mode
+                // impersonator records its failures.
                 Log.Trace(ex.GetFullInfo(true));
+                CurrentContext.LastImpersonationException = ex;
             }
         }
 
