@@ -5,6 +5,7 @@ namespace Pelrovex.DataContracts.Data;
 /// <summary>
 /// Представляет объект "Данные аккаунта" (account).
 /// </summary>
+[DataContract]
 public class AccountCommonDataDto
 {
     /// <summary>

@@ -103,7 +103,8 @@ public class UserRdpSessionsDTO : INotifyPropertyChanged
         SessionName = param.SessionName;
         UserName = param.UserName;
         SessionStatus = param.SessionStatus;
-        Downtime = param.Downtime.Second;
+        // Hours, minutes and seconds of idle time, all in seconds.
+        Downtime = (int)param.Downtime.TimeOfDay.TotalSeconds;
         EntryTime = param.EntryTime;
         // The server ID always comes from the caller, never from param.
         TerminalServerID = serverId;

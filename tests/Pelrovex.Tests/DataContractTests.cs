@@ -1,3 +1,5 @@
+using System.Runtime.Serialization;
+using System.Text;
 using System.Xml.Serialization;
 using Pelrovex.Common.Enums;
 using Pelrovex.DataContracts.Data;
@@ -78,12 +80,25 @@ public class DataContractTests
         var session = new UserRdpSessionsDTO(new RdpSessionParams
         {
             UserRdpSessionID = 3, SessionName = "RDP-Tcp#3", UserName = "demo", SessionStatus = "Active",
-            Downtime = new DateTime(2026, 12, 1, 0, 0, 30), EntryTime = entry,
+            Downtime = new DateTime(2026, 12, 1, 1, 2, 30), EntryTime = entry,
         }, serverId);
 
         Assert.Equal((3, "RDP-Tcp#3", "demo", "Active", entry, serverId),
             (session.UserRdpSessionID, session.SessionName, session.UserName, session.SessionStatus, session.EntryTime, session.TerminalServerID));
-        Assert.Equal(30, session.Downtime);
-        Assert.Equal(0.5, session.IdleInMinutes);
+        // An idle time of 1 h 2 min 30 s
+        Assert.Equal(3750, session.Downtime);
+        Assert.Equal(62.5, session.IdleInMinutes);
+    }
+
+    [Fact]
+    public void AccountDataTravelsUnderItsContractNames()
+    {
+        var stream = new MemoryStream();
+        new DataContractSerializer(typeof(AccountCommonDataDto)).WriteObject(stream,
+            new AccountCommonDataDto { ReferralAccountId = Guid.Empty, Inn = "7700000000" });
+        var xml = Encoding.UTF8.GetString(stream.ToArray());
+
+        Assert.Contains("<ReferralAccountID>00000000-0000-0000-0000-000000000000</ReferralAccountID>", xml);
+        Assert.Contains("<INN>7700000000</INN>", xml);
     }
 }
