@@ -30,8 +30,7 @@ namespace Pelrovex.Authorization.Impersonation
             // profile is used.
             if (String.IsNullOrEmpty(HttpExtensions.AuthenticationJsonWebToken))
             {
-                CurrentContext.Application.ImpersonationData =
-                    await Task.FromResult<AccountUserImpersonateDataDto>(null);
+                CurrentContext.Application.ImpersonationData = null;
             }
             var endpoint = new Uri(baseAddress, "api_v2/AccountUserImpersonateData/GetByAccountUserLogin");
 
