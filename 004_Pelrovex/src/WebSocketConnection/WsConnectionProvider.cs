@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Jalrorex.Logger;
+using Cysabex.WebSocketCommands;
 using Cysabex.WebSocketCommands.Implementation;
 using Pelrovex.Common.Enums;
 using Pelrovex.Common.Extensions;
@@ -116,10 +117,9 @@ namespace Pelrovex.WebSocketConnection
         {
             var jsonWebToken = settings.AppMode != AppModes.Rdp 
                 ? Pelrovex.AppContext.CurrentContext.Application.Ticket.AuthenticationJsonWebToken
-                : $"system_token_with_login_{Pelrovex.AppContext.CurrentContext.Application.ImpersonationData.AccountUserProperties.Login}";
+                : WebSocketConstants.InternalSystemTokenWithLoginPrefix + Pelrovex.AppContext.CurrentContext.Application.ImpersonationData.AccountUserProperties.Login;
 
-            var cookie = new WebSocketSharp.Net.Cookie("Token", jsonWebToken);
-            return cookie;
+            return new WebSocketSharp.Net.Cookie("Token", jsonWebToken);
         }
 
         /// <summary>
