@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Pelrovex.AppContext;
-using Pelrovex.Authorization.Impersonation;
 using Pelrovex.Common.Helpers;
 using Pelrovex.DataContracts.Data;
 using Pelrovex.Options;

@@ -21,7 +21,7 @@ namespace Pelrovex.Authorization.Impersonation
         /// <summary>
         /// Логгер.
         /// </summary>
-        private readonly Jalrorex.Logger.ILogger42 Log = Logger42.GetLogger();
+        private readonly ILogger42 Log = Logger42.GetLogger();
         /// <summary>
         /// Загружает данные пользователя из облака и
         /// заполняет некоторые их них в контекст настроек приложения.
@@ -34,14 +34,14 @@ namespace Pelrovex.Authorization.Impersonation
             try
             {
                 var endpoint = new Uri(baseAddress, "/api_v2/AccountUserImpersonateData/GetByAccountUserLogin");
-                System.Collections.Specialized.NameValueCollection qp = new System.Collections.Specialized.NameValueCollection
+                var queryParams = new System.Collections.Specialized.NameValueCollection
                 {
                     ["Login"] = CurrentContext.Application.Ticket.UserName
                 };
 
                 var result = await Helpers.HttpClientHelper.GetAsync<AccountUserImpersonateDataDto>(
                     endpoint,
-                    qp,
+                    queryParams,
                     CurrentContext.Application.GlobalSettings.AppMode
                 );
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Security.Cryptography;
 using Jalrorex.Logger;
 using Pelrovex.Authorization.CryptoSupport;
-using Pelrovex.Authorization.Tickets.Storage;
 using Pelrovex.Helpers;
 using Newtonsoft.Json;
 
@@ -199,7 +198,7 @@ namespace Pelrovex.Authorization.Tickets.Storage
         private void WriteRefreshTokenToElectronLink(string refreshToken)
         {
             if (!Directory.Exists(ElectronLink42Folder))
-                Directory.CreateDirectory(ElectronLink42Folder); ;
+                Directory.CreateDirectory(ElectronLink42Folder);
 
             // File.Create replaces config.json on each call. It holds only the refresh token as
             // UTF-8 JSON, and GetBytes writes no byte order mark.
