@@ -62,7 +62,7 @@ namespace Pelrovex.Updater
             ranges.Add(new Range { Start = ranges.Any() ? ranges.Last().End + 1 : 0, End = contentSize - 1 });
 
             var startTime = DateTime.Now;
-            var i1 = 0;
+            var completedDownloads = 0;
             try
             {
                 Parallel.ForEach(ranges,
@@ -90,7 +90,7 @@ namespace Pelrovex.Updater
                             FileAccess.Write,
                             FileShare.Write);
                         response.Content.ReadAsStream().CopyTo(tempFileStream);
-                        Interlocked.Increment(ref i1);
+                        Interlocked.Increment(ref completedDownloads);
                     });
             }
             catch
@@ -103,7 +103,7 @@ namespace Pelrovex.Updater
                 throw;
             }
 
-            result.ParallelDownloads = i1;
+            result.ParallelDownloads = completedDownloads;
             result.TimeTaken = DateTime.Now.Subtract(startTime);
 
             // For each file on disk, write the file content and delete the original file
