@@ -12,7 +12,7 @@ namespace Pelrovex.SessionIDSupport
         /// <summary>
         /// Index that makes GetUserObjectInformation return the SID of the desktop object.
         /// </summary>
-        private const int User_SId = 4;
+        private const int UOI_USER_SID = 4;
 
         [DllImport("user32.dll")]
         static extern bool GetUserObjectInformation(IntPtr hObj, int nIndex,
@@ -45,7 +45,7 @@ namespace Pelrovex.SessionIDSupport
             var desktopHandle = GetThreadDesktop(GetCurrentThreadId());
             var buffer = new byte[100];
             uint sizeRequired;
-            GetUserObjectInformation(desktopHandle, User_SId, buffer, 100,
+            GetUserObjectInformation(desktopHandle, UOI_USER_SID, buffer, buffer.Length,
             out sizeRequired);
             IntPtr strPtr;
             if (!ConvertSidToStringSid(buffer, out strPtr))
