@@ -96,18 +96,18 @@ namespace Pelrovex.ViewModels
 
         private void SetupCommands(ServiceType serviceType, GlobalSettings settings, IServiceProvider serviceProvider)
         {
-            LoginCmd = new DelegateCommand<ICloseable>(async x =>
-                await LoginAction(x, serviceType, settings, serviceProvider));
+            LoginCmd = new DelegateCommand<ICloseable>(async closeable =>
+                await LoginAction(closeable, serviceType, settings, serviceProvider));
             PasswordChangedCommand = new DelegateCommand<PasswordBox>(PasswordChangedAction);
             RegisterCmd = new DelegateCommand(() => RegisterAction(serviceType));
             ResetPasswordCmd = new DelegateCommand(() => ResetPasswordAction(serviceType));
         }
 
-        private void PasswordChangedAction(PasswordBox obj)
+        private void PasswordChangedAction(PasswordBox passwordBox)
         {
             // The secure string is taken from the PasswordBox on every change, because a plain
             // password cannot be bound; a null box clears it.
-            SecurePassword = obj?.SecurePassword;
+            SecurePassword = passwordBox?.SecurePassword;
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace Pelrovex.ViewModels
 
                 // Runs the login on a thread-pool thread so the UI thread does not block while the
                 // request is in progress.
-                var app = await Task.Run(async () => await Model.Login(serviceType, ticket));
+                await Task.Run(async () => await Model.Login(serviceType, ticket));
 
                 serviceProvider.GetService<IApplication>();
 

@@ -312,9 +312,9 @@ namespace Pelrovex.ViewModels
             // The YES answer means "choose another mode" and keeps the dialog open with nothing
             // saved; NO or a key with no map entry falls through and saves.
             if (_mapLaunchTypeWithParamsToString.TryGetValue((LaunchType, AppContext.CurrentContext.Application.GlobalSettings.AppMode == AppModes.Cloud,
-                    Model.TreeViewItem.ObjectModel.IsPublished), out var name1) &&
+                    Model.TreeViewItem.ObjectModel.IsPublished), out var launchName) &&
                 MessageBox.Show(
-                    $"База данных не опубликована. Для запуска базы с помощью \"{name1}\" ее необходимо опубликовать. Опубликовать базу можно в личном кабинете на сайте. Желаете выбрать другой способ запуска?",
+                    $"База данных не опубликована. Для запуска базы с помощью \"{launchName}\" ее необходимо опубликовать. Опубликовать базу можно в личном кабинете на сайте. Желаете выбрать другой способ запуска?",
                     AppContext.CurrentContext.Title, MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.Yes)
             {
                 return;

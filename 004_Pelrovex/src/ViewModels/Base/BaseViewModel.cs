@@ -133,14 +133,14 @@ public abstract class BaseViewModel : BindableBase
     public void BindAccountDatabases(GlobalSettings settings, Styles styles)
     {
         TextLabel = CurrentContext.Application.GetTextLabel();
-        var cloudFountDatabases =
+        var cloudFoundDatabases =
             CurrentContext.CloudDatabasesList.GetAll().ToTreeViewItemDbList(typeof(Models.TreeViewItemDb.RemoteTreeViewItemDb),
                 settings,
                 styles);
         // Refreshing the list can reset the view's filter, so the current text is kept and written
         // back to rebuild the filter predicate.
         var filterText = FilterText;
-        RefreshTreeItemsDbList(cloudFountDatabases, false);
+        RefreshTreeItemsDbList(cloudFoundDatabases, false);
         FilterText = filterText;
     }
     #endregion
@@ -380,7 +380,7 @@ public abstract class BaseViewModel : BindableBase
 
         // The launcher repeats LaunchDb according to the settings and then calls either the error
         // or the success callback; the animation stays visible until one of them runs.
-        _dbLauncherWithRetry.Launch(LaunchDb, ErrorLaunchDb, successLaunchDb, settings);
+        _dbLauncherWithRetry.Launch(LaunchDb, ErrorLaunchDb, SuccessLaunchDb, settings);
 
         async Task<DatabaseStartupStatus> LaunchDb()
         {
@@ -395,7 +395,7 @@ public abstract class BaseViewModel : BindableBase
             MessageBoxNotification.ShowErrorBox(res.Item2?.ValidationErrorMessage);
         }
 
-        void successLaunchDb()
+        void SuccessLaunchDb()
         {
             GlobalAnimationVisible = Visibility.Hidden;
         }
