@@ -11,7 +11,7 @@ namespace Pelrovex.Models
     {
         IList<UserRdpSessionsDTO> RdpSessionsList { get; }
         Task CloseSessionsAsync(IEnumerable<UserRdpSessionsDTO> rdpSessionsList);
-        Task CloseRemoteSessionAsync(UserRdpSessionsDTO x);
+        Task CloseRemoteSessionAsync(UserRdpSessionsDTO rdpSession);
         Task LoadRdpSessionListAsync();
     }
 }

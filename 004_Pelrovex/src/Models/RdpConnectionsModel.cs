@@ -81,13 +81,13 @@ public class RdpConnectionsModel : IRdpConnectionsModel
     /// <summary>
     /// Закрыть удаленную RDP сессию.
     /// </summary>
-    /// <param name="x">Данные сессии.</param>
-    public async Task CloseRemoteSessionAsync(UserRdpSessionsDTO x)
+    /// <param name="rdpSession">Данные сессии.</param>
+    public async Task CloseRemoteSessionAsync(UserRdpSessionsDTO rdpSession)
     {
         var closeSession = new CloudTerminalServerPostRequestCloseDTO
         {
-            TerminalServerID = x.TerminalServerID,
-            UserRdpSessionID = x.UserRdpSessionID
+            TerminalServerID = rdpSession.TerminalServerID,
+            UserRdpSessionID = rdpSession.UserRdpSessionID
         };
         var server = CurrentContext.Application.Ticket.IssuedBy;
             
@@ -101,7 +101,7 @@ public class RdpConnectionsModel : IRdpConnectionsModel
         {
             // Any exception here, not only a missing session, shows this message with the session
             // ID.
-            MessageBox.Show(string.Format(Resources.RdpConnectionsViewModel_СloseRemoteSession_The_session_with_Id_0_could_not_be_found_and_closed,x.UserRdpSessionID));
+            MessageBox.Show(string.Format(Resources.RdpConnectionsViewModel_СloseRemoteSession_The_session_with_Id_0_could_not_be_found_and_closed,rdpSession.UserRdpSessionID));
         }
     }
 }
