@@ -46,20 +46,20 @@ namespace Pelrovex.ViewModels
 
         private bool _remoteItemsVisibility = true;
 
-        public ClientModeViewModel(IClientModeModel model, IOptions<ServiceType> options, IServiceProvider provider, IUserImpersonator userImpersonation,
+        public ClientModeViewModel(IClientModeModel model, IOptions<ServiceType> serviceType, IServiceProvider provider, IUserImpersonator userImpersonator,
         IOptions<GlobalSettings> settings, IOptions<Styles> styles)
-            : base(model, userImpersonation, settings, options, styles)
+            : base(model, userImpersonator, settings, serviceType, styles)
         {
             _clientModel = model;
             _serviceProvider = provider;
-            // Reads options.Value at run time, so the current service settings are used on each
+            // Reads serviceType.Value at run time, so the current service settings are used on each
             // run.
-            OpenBillingAccountsPageCmd = new DelegateCommand(() => Model.OpenBillingAccountsPageAction(options.Value));
+            OpenBillingAccountsPageCmd = new DelegateCommand(() => Model.OpenBillingAccountsPageAction(serviceType.Value));
             LogoutCmd = new DelegateCommand<ICloseable>(async closeable => await LogoutAction(closeable, provider));
             RunRdpSettingsViewCmd = new DelegateCommand(RunRdpSettingsViewAction);
             RunRdpConnectionsViewCmd = new DelegateCommand(RunRdpConnectionsViewAction);
             RunRdpCmd = new DelegateCommand(async () => await RunRdpAction());
-            RunCpAccountDatabasesCmd = new DelegateCommand(() => RunCpAccountDatabasesAction(options.Value));
+            RunCpAccountDatabasesCmd = new DelegateCommand(() => RunCpAccountDatabasesAction(serviceType.Value));
         }
 
         private void RunCpAccountDatabasesAction(ServiceType serviceType)
