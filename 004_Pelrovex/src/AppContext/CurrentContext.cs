@@ -47,9 +47,9 @@ namespace Pelrovex.AppContext
             {
                 // The title is read from the executing assembly's version resource each time it is
                 // accessed.
-                var myProcess = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-                var appName = myProcess.ProductName;
-                var appVersion = myProcess.ProductVersion;
+                var versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
+                var appName = versionInfo.ProductName;
+                var appVersion = versionInfo.ProductVersion;
                 return appName + " (версия " + appVersion + ")";
             }
         }
