@@ -27,7 +27,7 @@ namespace Pelrovex
 
         IAuthProvider AuthProvider { get; set; }
 
-        IList<Utils.InstalledProduct> Installed1CPlatforms { get; set; }
+        IList<InstalledProduct> Installed1CPlatforms { get; set; }
 
         /// <summary>
         /// Список платформ 1С, добавленных пользователем вручную.<br/>

@@ -340,7 +340,7 @@ namespace Pelrovex.DatabaseLauncher
             var connectionString = GetEnterpriseConnectionString(database, database.LaunchParameters);
             // Only an ApplicationName that matches the V83 display name starts the thin client.
             // Any other name, including null, starts the thick client.
-            var launchType = database.ApplicationName == Common.Enums.PlatformType.V83.GetDisplayName()
+            var launchType = database.ApplicationName == PlatformType.V83.GetDisplayName()
                 ? LaunchType.ThinClient
                 : LaunchType.ThickClient;
 
