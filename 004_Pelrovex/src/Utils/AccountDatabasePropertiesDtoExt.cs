@@ -24,7 +24,7 @@ public static class AccountDatabasePropertiesDtoExt
     /// <summary>
     /// Every state in this set is shown with the same "in tomb" label and color.
     /// </summary>
-    private static readonly HashSet<DatabaseState> TombLablesSet = new()
+    private static readonly HashSet<DatabaseState> TombLabelsSet = new()
     {
             DatabaseState.CannotBeDeleted,
             DatabaseState.TransferArchiveToTomb,
@@ -112,7 +112,7 @@ public static class AccountDatabasePropertiesDtoExt
         
         // Checks run in a fixed priority: tomb, then processing, then locked. The first match sets
         // the label and color and returns, so the account suffix is not added.
-        if (TombLablesSet.Contains(state ))
+        if (TombLabelsSet.Contains(state ))
         {
             newTreeViewItemDb.PublishText = Resources.AccountDatabasePropertiesDtoExt_CreateRemoteTreeViewItemDb_In_tomb;
             newTreeViewItemDb.PublishTextColor =
