@@ -34,8 +34,8 @@ namespace Pelrovex.ViewModels
         }
 
         /// <summary>
-        /// An async void command: exceptions from loading are not caught here. The loading
-        /// indicator is hidden only after the load succeeds.
+        /// An async void command: the model shows load errors itself, so the loading indicator is
+        /// hidden after every load.
         /// </summary>
         private async void UpdateAction()
         {
