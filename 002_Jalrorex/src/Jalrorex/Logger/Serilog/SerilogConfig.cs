@@ -12,7 +12,7 @@ namespace Jalrorex.Logger.Serilog
         /// Настройка логгера в файл
         /// </summary>
         /// <param name="localLogsDto">модель для настройки логгера</param>
-        /// <param name="elasticDto">Модель для настройки Ellasticsearch</param>
+        /// <param name="elasticDto">Модель для настройки Elasticsearch</param>
         public static void ConfigureSerilog(LocalLogsConfigDto localLogsDto, ElasticConfigDto elasticDto = null)
         {
 
