@@ -1,6 +1,5 @@
 using System;
 using Pelrovex.DataContracts.Data;
-using Cysabex.WebSocketCommands.Implementation;
 
 namespace Cysabex.WebSocketCommands.Implementation
 {
