@@ -34,7 +34,7 @@ public class UserRdpSessionsDTO : INotifyPropertyChanged
     public string UserName { get; set; }
 
     /// <summary>
-    /// SessionStatus is the staus of the rdp active session for the user/admin on the server
+    /// SessionStatus is the status of the rdp active session for the user/admin on the server
     /// </summary>
     [XmlElement(ElementName = "SessionStatus")]
     [DataMember(Name = "SessionStatus")]
